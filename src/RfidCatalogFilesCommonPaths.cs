@@ -9,7 +9,7 @@ namespace DALVERA.Common.Utilities
         public static string CatalogManagerDataPathLocation
         {
             // location where applications look for these files is the application exe folder
-            get => ProductPaths.ProgramExecutableDataJsonFilesFolder+"\\";
+            get => ProductPaths.ProgramExecutableDataJsonFilesFolder+Path.DirectorySeparatorChar;
         }
 
         public static ReadOnlyCollection<string> RfidCatalogJsonFiles

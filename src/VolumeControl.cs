@@ -61,7 +61,6 @@ namespace DALVERA.Common.Utilities
             // TypeInitializationException.
             MMDeviceEnumerator DevEnum = new MMDeviceEnumerator();
             Instance = DevEnum.GetDefaultAudioEndpoint(EDataFlow.eRender, ERole.eMultimedia);
-            Instance.GetAudioEndpointVolume();
         }
 
         /// <summary>Gets/Sets the master volume as a percentage</summary>
@@ -76,13 +75,11 @@ namespace DALVERA.Common.Utilities
             }
         }
 
-        /// <summary>
-        /// Only Instance gets its volume interface activated; controllers built elsewhere throw on
-        /// MasterVolume.
-        /// </summary>
+        /// <summary>Constructor - activates the volume interface of the device</summary>
         internal VolumeController(IMMDevice realDevice)
         {
             _RealDevice = realDevice;
+            GetAudioEndpointVolume();
         }
 
         /// <summary>
