@@ -1,3 +1,4 @@
+using System.Globalization;
 using DALVERA.Common.XmlTools;
 
 namespace DALVERA.Common.Utilities
@@ -70,7 +71,7 @@ namespace DALVERA.Common.Utilities
         /// <summary>Returns the integer property with the given name. If no property exists with that name then the default is returned</summary>
         public int GetProperty(string propertyName, int defaultValue)
         {
-            return int.Parse(GetProperty(propertyName, defaultValue.ToString()));
+            return int.Parse(GetProperty(propertyName, defaultValue.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
         }
 
         /// <summary>Returns the unsigned integer property with the given name. If no property exists with that name then the default is returned</summary>
@@ -82,9 +83,9 @@ namespace DALVERA.Common.Utilities
         /// <summary>Returns the double precision floating point property with the given name. If no property exists with that name then the default is returned</summary>
         public double GetProperty(string propertyName, double defaultValue)
         {
-            // ToString and Parse both use the current culture, so a value saved under one decimal
-            // separator may not parse under another.
-            return double.Parse(GetProperty(propertyName, defaultValue.ToString()));
+            // Stored and parsed in the invariant culture, so a value saved under one decimal
+            // separator reads back the same under another.
+            return double.Parse(GetProperty(propertyName, defaultValue.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
         }
 
         /// <summary>Returns the enumerated property with the given name. If no property exists with that name then the default is returned</summary>
@@ -121,8 +122,8 @@ namespace DALVERA.Common.Utilities
         public void SetProperty<T>(string propertyName, T propertyValue) where T : struct
         {
             // The struct constraint keeps reference types out; values round-trip only when
-            // ToString output can be parsed back by the matching getter.
-            SetProperty(propertyName, propertyValue.ToString()!);
+            // their invariant-culture text can be parsed back by the matching getter.
+            SetProperty(propertyName, Convert.ToString(propertyValue, CultureInfo.InvariantCulture)!);
         }
 
         #region Private member data

@@ -120,8 +120,7 @@ namespace DALVERA.Common.Utilities
         {
             get
             {
-                // The HRESULT is ignored here, unlike the other wrappers.
-                _MMDeviceCollection!.Item((uint)index, out IMMDevice? device);
+                Marshal.ThrowExceptionForHR(_MMDeviceCollection!.Item((uint)index, out IMMDevice? device));
 
                 return new VolumeController(device!);
             }

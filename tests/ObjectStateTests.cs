@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace DALVERA.Common.Utilities.Tests;
 
 public class ObjectStateTests
@@ -22,6 +24,23 @@ public class ObjectStateTests
         Assert.Equal(4000000000u, state.GetProperty("Size", 0u));
         Assert.Equal(0.25, state.GetProperty("Ratio", 0.0));
         Assert.Equal(Mode.Run, state.GetProperty("Mode", Mode.Off));
+    }
+
+    [Fact]
+    public void NumbersSavedUnderOneCultureReadBackUnderAnother()
+    {
+        // Decimal comma and minus sign U+2212, as in Swedish
+        CultureInfo savingCulture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        savingCulture.NumberFormat.NumberDecimalSeparator = ",";
+        savingCulture.NumberFormat.NumberGroupSeparator = ".";
+        savingCulture.NumberFormat.NegativeSign = "\u2212";
+        ObjectState state = new ObjectState();
+        CultureInfo.CurrentCulture = savingCulture;
+        state.SetProperty("Ratio", 0.25);
+        state.SetProperty("Count", -7);
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Assert.Equal(0.25, state.GetProperty("Ratio", 0.0));
+        Assert.Equal(-7, state.GetProperty("Count", 0));
     }
 
     [Fact]
