@@ -15,7 +15,7 @@ public static class Crc16
         {
             // The ushort cast wraps on overflow, which cannot change the low byte that is
             // returned.
-            sum  = (ushort)(sum + (ushort)buffer[i]);
+            sum = (ushort)(sum + buffer[i]);
         }
 
         return (byte)(sum & 0xff);
@@ -30,7 +30,7 @@ public static class Crc16
 
         for(int i = 0; i < length; ++i)
         {
-            sum  = (ushort)(sum + (ushort)buffer[i]);
+            sum = (ushort)(sum + buffer[i]);
         }
 
         return (byte)(sum & 0xff);
@@ -53,9 +53,9 @@ public static class Crc16
     /// <summary>Calculates the CRC-16 CCITT of the supplied input buffer using the Rfid polynomial 0x1021 and the initial value 0xffff</summary>
     public static ushort RfidCrc16Ccitt(byte[] buffer)
     {
-        // 4129 is 0x1021 here, used in the most-significant-bit-first form with an initial value
-        // of 0xFFFF.
-        return Crc16Ccitt((ushort)4129, 0xFFFF, buffer, buffer.Length);
+        // 0x1021 is used here in the most-significant-bit-first form with an initial value of
+        // 0xFFFF.
+        return Crc16Ccitt(0x1021, 0xFFFF, buffer, buffer.Length);
     }
 
     /// <summary>Calculates the CRC-16 CCITT of the supplied input buffer using the Remote initial polynomial and the initial value zero</summary>
@@ -66,9 +66,8 @@ public static class Crc16
 
     #region Crc implementations
     /// <summary>Calculates the CRC-16 CCITT of the supplied input buffer using the supplied crc polynomial and initial value</summary>
-    private static ushort Crc16Ccitt(ushort polyInitial, ushort crcInitial, byte[] buffer, int length)
+    private static ushort Crc16Ccitt(ushort polynomial, ushort crcInitial, byte[] buffer, int length)
     {
-        ushort poly = polyInitial;
         ushort crc = crcInitial;
 
         // Create lookup table
@@ -84,7 +83,7 @@ public static class Crc16
             {
                 if (((temp ^ a) & 0x8000) != 0)
                 {
-                    temp = (ushort)((temp << 1) ^ poly);
+                    temp = (ushort)((temp << 1) ^ polynomial);
                 }
                 else
                 {
@@ -107,11 +106,10 @@ public static class Crc16
     }
 
     /// <summary>Calculates the CRC-16 CCITT of the supplied input buffer using the supplied crc polynomial and initial value</summary>
-    private static ushort Crc16CcittKermit(ushort polyInitial, ushort crcInitial, byte[] buffer, int length)
+    private static ushort Crc16CcittKermit(ushort polynomial, ushort crcInitial, byte[] buffer, int length)
     {
         lock(_lock)
         {
-            ushort poly = polyInitial;
             ushort crc = crcInitial;
 
             // Create lookup table
@@ -130,7 +128,7 @@ public static class Crc16
                     // 0x8408.
                     if(((temp ^ a) & 1) == 1)
                     {
-                        temp = (ushort)((temp >> 1) ^ poly);
+                        temp = (ushort)((temp >> 1) ^ polynomial);
                     }
                     else
                     {
@@ -146,7 +144,7 @@ public static class Crc16
                 // Only the low byte of crc is combined with the data byte, as the reflected form
                 // requires.
                 byte b = (byte)(crc ^ buffer[i]);
-                crc = (ushort)((crc >> 8) ^ table[((b))]);
+                crc = (ushort)((crc >> 8) ^ table[b]);
             }
 
             return crc;
