@@ -13,7 +13,7 @@ namespace DALVERA.Common.Utilities
         /// Walks names in declaration order. Items are taken from rangeStart through rangeEnd
         /// inclusive, and "Invalid" is always included. A null rangeEnd runs to the end.
         /// </summary>
-        public static Array LimitedItems(string rangeStart, string rangeEnd = null!)
+        public static Array LimitedItems(string rangeStart, string? rangeEnd = null)
         {
             // GetValues and GetNames share the same value order, which lets the index pair each
             // name with its value.
@@ -36,7 +36,7 @@ namespace DALVERA.Common.Utilities
                     if(!inRange)
                         continue;
                 }
-                enumList.Add(new SubsystemEnum<EnumT>(text, (EnumT)enumItems.GetValue(index)!));
+                enumList.Add(new SubsystemEnum<EnumT>(text, enumItems[index]));
                 if(rangeEnd == text)
                 {
                     inRange = false;
@@ -80,9 +80,9 @@ namespace DALVERA.Common.Utilities
                             continue;
                     }
                     //Only add if the enum value does not already exist in the list. Prevents duplicate enum entries
-                    if(enumList.IndexOf(new SubsystemEnum<EnumT>(text, (EnumT)enumItems.GetValue(index)!))==-1)
+                    if(enumList.IndexOf(new SubsystemEnum<EnumT>(text, enumItems[index]))==-1)
                     {
-                        enumList.Add(new SubsystemEnum<EnumT>(text, (EnumT)enumItems.GetValue(index)!));
+                        enumList.Add(new SubsystemEnum<EnumT>(text, enumItems[index]));
                     }
 
                     //If range passed has an end process for this
@@ -125,7 +125,7 @@ namespace DALVERA.Common.Utilities
         /// <summary>Populate the list of (text, bit) pairs</summary>
         public static void AddItem(string text, int value)
         {
-            s_enumItems.Add(new SubsystemEnum<EnumT>(text!, (EnumT)Enum.ToObject(typeof(EnumT), value)));
+            s_enumItems.Add(new SubsystemEnum<EnumT>(text, (EnumT)Enum.ToObject(typeof(EnumT), value)));
         }
 
         /// <summary>Constructor</summary>
@@ -165,10 +165,8 @@ namespace DALVERA.Common.Utilities
         private static readonly List<SubsystemEnum<EnumT>> s_enumItems;
 
         #region Private member data
-#pragma warning disable IDE0044
         private        readonly string _text;
         private        readonly EnumT  _value;
-#pragma warning restore IDE0044
         #endregion
     }
 }
