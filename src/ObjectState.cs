@@ -16,11 +16,11 @@ namespace DALVERA.Common.Utilities
         }
 
         /// <summary>Writes object state to an XmlWriter</summary>
-        public void WriteXmlContent(XmlContentWriter? xmlWriter)
+        public void WriteXmlContent(XmlContentWriter xmlWriter)
         {
             foreach(KeyValuePair<string, string> property in _properties)
             {
-                xmlWriter!.WriteStartElement("Property");
+                xmlWriter.WriteStartElement("Property");
                 xmlWriter.WriteAttribute("Name", property.Key);
                 xmlWriter.WriteAttribute("Value", property.Value);
                 xmlWriter.WriteEndElement();
