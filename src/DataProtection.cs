@@ -12,7 +12,7 @@ namespace DALVERA.Common.Utilities
         }
 
         /// <summary>Constructor</summary>
-        public DataProtection(System.Security.Cryptography.DataProtectionScope scope)
+        public DataProtection(DataProtectionScope scope)
         {
             _scope = scope;
         }
@@ -24,7 +24,7 @@ namespace DALVERA.Common.Utilities
         }
 
         /// <summary>Constructor</summary>
-        public DataProtection(System.Security.Cryptography.DataProtectionScope scope, byte[] entropy)
+        public DataProtection(DataProtectionScope scope, byte[] entropy)
         {
             _scope = scope;
             _entropy = entropy;
@@ -58,7 +58,7 @@ namespace DALVERA.Common.Utilities
         }
 
         #region Private member data
-        private readonly System.Security.Cryptography.DataProtectionScope _scope = DataProtectionScope.CurrentUser;
+        private readonly DataProtectionScope _scope = DataProtectionScope.CurrentUser;
         /// <summary>
         /// The parameterless and scope-only constructors use this entropy, so data protected with
         /// them needs the same value to decrypt.
