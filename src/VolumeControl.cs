@@ -32,9 +32,7 @@ namespace DALVERA.Common.Utilities
             _AudioEndPointVolume = realEndpointVolume;
 
             // Get some basic info
-            Marshal.ThrowExceptionForHR(_AudioEndPointVolume.QueryHardwareSupport(out uint hardwareSupport));
-
-            _AudioEndPointVolume = realEndpointVolume;
+            Marshal.ThrowExceptionForHR(_AudioEndPointVolume.QueryHardwareSupport(out _));
         }
         #endregion
 
