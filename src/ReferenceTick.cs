@@ -29,7 +29,6 @@ namespace DALVERA.Common.Utilities
         #region Static construction
         static ReferenceTick()
         {
-            _refTicks = 0;
             _refTicks = GetReferenceYearTicks(DateTime.Now.Year);
         }
         #endregion
