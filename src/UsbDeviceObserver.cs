@@ -404,11 +404,10 @@ namespace DALVERA.Common.Utilities
             List<string> drives = new();
 
             // Remove non removable drives
-            IEnumerable<System.IO.DriveInfo> allDrives = System.IO.DriveInfo.GetDrives().Where(
-                s => (s.DriveType == System.IO.DriveType.Removable) && s.IsReady);
+            IEnumerable<DriveInfo> allDrives = DriveInfo.GetDrives().Where(
+                s => (s.DriveType == DriveType.Removable) && s.IsReady);
 
-            System.IO.DriveInfo[] usbDrives = allDrives.ToArray();
-            foreach(System.IO.DriveInfo drive in usbDrives)
+            foreach(DriveInfo drive in allDrives)
             {
                 drives.Add(drive.Name);
             }
