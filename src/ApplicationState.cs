@@ -145,7 +145,7 @@ namespace DALVERA.Common.Utilities
         /// Not used in the file path; Load, Save and Delete build "&lt;program&gt;.AppState.xml"
         /// instead.
         /// </summary>
-        private const string ApplicationState_FILE_NAME = "ApplicationState.xml";
+        private const string ApplicationStateFileName = "ApplicationState.xml";
         private readonly Dictionary<string, ObjectState> _objectStates; // Maps object names to their states
         private readonly string                          _programDataFolder = "";
         private readonly string                          _programName = "";
