@@ -135,7 +135,7 @@ namespace DALVERA.Common.Utilities
             _value = value;
         }
 
-        /// <summary>Allows an AttributeEnum to be constructed directly from an enumAttribute value without passing text</summary>
+        /// <summary>Allows a SubsystemEnum to be constructed directly from an enumAttribute value without passing text</summary>
         public static implicit operator SubsystemEnum<EnumT>(EnumT value)
         {
             int ivalue = Convert.ToInt32(value);
