@@ -35,12 +35,20 @@ public class ObjectStateTests
         savingCulture.NumberFormat.NumberGroupSeparator = ".";
         savingCulture.NumberFormat.NegativeSign = "\u2212";
         ObjectState state = new ObjectState();
-        CultureInfo.CurrentCulture = savingCulture;
-        state.SetProperty("Ratio", 0.25);
-        state.SetProperty("Count", -7);
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-        Assert.Equal(0.25, state.GetProperty("Ratio", 0.0));
-        Assert.Equal(-7, state.GetProperty("Count", 0));
+        CultureInfo originalCulture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = savingCulture;
+            state.SetProperty("Ratio", 0.25);
+            state.SetProperty("Count", -7);
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            Assert.Equal(0.25, state.GetProperty("Ratio", 0.0));
+            Assert.Equal(-7, state.GetProperty("Count", 0));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = originalCulture;
+        }
     }
 
     [Fact]
